@@ -246,12 +246,14 @@ namespace Calculator
 						return("Divide by zero");
 					}
 				}
-				else if ( m_Opration[1] == '+' )
+				else if ( m_Opration[1] == m_Opration[0] )
 				{
+					// Both are + or - here. Under a '-' in slot 0, slot 1 holds what is subtracted,
+					// so a term of the same sign adds to it.
 					m_dInput[1] += temp;
 					m_OprLevel = 1;
 				}
-				else if ( m_Opration[1] == '-' )
+				else
 				{
 					m_dInput[1] -= temp;
 					m_OprLevel = 1;
@@ -536,29 +538,16 @@ namespace Calculator
 				}
 				else
 				{
-					// Both pending operators are + or -, so slot 1 accumulates signed terms. For -
-					// followed by +, slot 1 is folded into slot 0, and slot 0 becomes '+' to keep
-					// the signs correct.
-					if	   ( m_Opration[0] == '+' && m_Opration[1] == '-' )
-					{
-						m_dInput[1] -= temp;
-					}
-					else if	( m_Opration[0] == '-' && m_Opration[1] == '+' )
-					{
-						m_dInput[0] -= m_dInput[1];
-						m_dInput[1] = temp;
-						m_Opration[0] = '+';
-					}
+					// Both pending operators are + or -, so slot 1 is folded into slot 0 with slot 0's
+					// sign, and the new operand and operator shift into slot 1. A later * or / then
+					// takes only the new operand.
+					if	   ( m_Opration[0] == '+' )
+						m_dInput[0] += m_dInput[1];
 					else
-					{
-						if	 ( m_Opration[1] == '+' )
-							m_dInput[1] += temp;
-						else
-						{
-							m_dInput[1] -= temp;
-						}
-					}
-          
+						m_dInput[0] -= m_dInput[1];
+
+					m_dInput[1] = temp;
+					m_Opration[0] = m_Opration[1];
 					m_Opration[1] = Opration;
 				}
 			}
