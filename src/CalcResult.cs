@@ -37,7 +37,7 @@ namespace Calculator
 		/// </summary>
 		private const double dSmallestNumber = 0.00000000001;
 		/// <summary>
-		/// Only results above this value are rejected. Large negative results are not checked.
+		/// Results whose magnitude is above this value are rejected as out of range.
 		/// </summary>
 		private const double dMaximumNumber = 999999999.0;
 
@@ -128,7 +128,7 @@ namespace Calculator
 			int nLen;
 
 			if ( m_nError == 1 )
-				return("Devide by zero");
+				return("Divide by zero");
 
 			if ( m_nError == 2 )
 				return("Out of range");
@@ -172,7 +172,7 @@ namespace Calculator
 			double temp;
 
 			if ( m_nError == 1 )
-				return("Devide by zero");
+				return("Divide by zero");
 
 			if ( m_nError == 2 )
 				return("Out of range");
@@ -285,7 +285,7 @@ namespace Calculator
 				}
 			
 			// The error state persists, so later keys keep showing this text until Clear.
-			if ( m_dInput[0] > dMaximumNumber )
+			if ( Math.Abs(m_dInput[0]) > dMaximumNumber )
 			{
 				m_nError = 2;
 				return("Out of range");
