@@ -88,8 +88,12 @@ namespace Calculator
 
 		public void MemoryPlus()
 		{
-			// Note that this code does not cater for if the result is an error
 			double temp;
+
+			if ( m_nError != 0 )
+				return;
+
+			m_nMRCpressed = 0;
 
 			if ( m_InputString == null || m_InputString.Length == 0 )
 				temp = 0;
@@ -107,8 +111,12 @@ namespace Calculator
 
 		public void MemoryMinus()
 		{
-			// Note that this code does not cater for if the result is an error
 			double temp ;
+
+			if ( m_nError != 0 )
+				return;
+
+			m_nMRCpressed = 0;
 
 			if ( m_InputString == null || m_InputString.Length == 0 )
 				temp = 0;
