@@ -191,6 +191,9 @@ namespace Calculator
 			{
 				int nPosDot;
 
+				if ( m_LastOpration == '=' )
+					m_InputString = m_LastResult;
+
 				if ( m_InputString == null || m_InputString.Length == 0 )
 					return "0.";
 
@@ -332,6 +335,7 @@ namespace Calculator
 		{
 			ClearData();
 			m_nError = 0;
+			m_InputString = "";
 			return( "0.");
 		}
 
