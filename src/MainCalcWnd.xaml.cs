@@ -140,7 +140,7 @@ namespace Calculator
 			}
 			else if ( NEPath.IsMouseOver == true)
 			{
-				_CurrentDirection = Direction.SEConner;
+				_CurrentDirection = Direction.NEConner;
 				CaptureMouse();
 			}
 			else if ( NorthRect.IsMouseOver == true)
@@ -193,7 +193,6 @@ namespace Calculator
 				Point resizePoint2 = e.GetPosition(this);
 
 				Monitor.Enter(this);
-				Point currentPoint = System.Windows.Input.Mouse.GetPosition(this);
 
 				// 408 / 250 = 1.632, so resizing keeps the XAML aspect ratio. For example, a width
 				// of 300 gives a height of about 489.6.
@@ -206,11 +205,11 @@ namespace Calculator
 					// Moving the pointer left of the press point widens the window. For example,
 					// at width 250, a press at 5 that moves to -15 gives 270, so the height is
 					// about 440.6.
-					hdiff = (resizeSize.Width - (resizePoint.X - resizePoint2.X)) ;
+					hdiff = (resizeSize.Width + (resizePoint.X - resizePoint2.X)) ;
 					diff = hdiff * constantRatio;
 					if ( diff <= SystemParameters.FullPrimaryScreenHeight)
 					{
-						this.Width = currentPoint.X + CornerRadius;
+						this.Width = hdiff;
 						this.Height = diff;
 						this.InvalidateVisual();
 					}
@@ -228,10 +227,31 @@ namespace Calculator
 						this.InvalidateVisual();
 					}
 				}
-				else if ( _CurrentDirection == Direction.East )
+				else if ( _CurrentDirection == Direction.East || _CurrentDirection == Direction.SEConner )
 				{
-					this.Width = 30;
-					this.InvalidateVisual();
+					// The width follows the pointer, and the height comes from the ratio. For
+					// example, a pointer at X 280 gives a width of 300 and a height of about 489.6.
+					hdiff = resizePoint2.X + CornerRadius;
+					diff = hdiff * constantRatio;
+					if ( diff <= SystemParameters.FullPrimaryScreenHeight)
+					{
+						this.Width = hdiff;
+						this.Height = diff;
+						this.InvalidateVisual();
+					}
+				}
+				else if ( _CurrentDirection == Direction.North || _CurrentDirection == Direction.NEConner )
+				{
+					// Moving the pointer above the press point makes the window taller. For
+					// example, at height 408, a press at Y 3 that moves to -47 gives 458, so the
+					// width is about 280.6.
+					diff = resizeSize.Height + (resizePoint.Y - resizePoint2.Y);
+					if ( diff <= SystemParameters.FullPrimaryScreenHeight)
+					{
+						this.Height = diff;
+						this.Width = diff / constantRatio;
+						this.InvalidateVisual();
+					}
 				}
 				Monitor.Exit(this);
 			}
