@@ -553,7 +553,7 @@ namespace Calculator
 					// Both pending operators are + or -, so slot 1 is folded into slot 0 with slot 0's
 					// sign, and the new operand and operator shift into slot 1. A later * or / then
 					// takes only the new operand.
-					if	   ( m_Opration[0] == '+' )
+					if	( m_Opration[0] == '+' )
 						m_dInput[0] += m_dInput[1];
 					else
 						m_dInput[0] -= m_dInput[1];
