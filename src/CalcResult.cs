@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Calculator
 {
@@ -65,7 +66,7 @@ namespace Calculator
 			if(m_nMRCpressed == 1)
 			{
 				// G8 keeps at most eight significant digits, so 1/3 shows as 0.33333333.
-				string temp = String.Format("{0:G8}", m_Memory);
+				string temp = String.Format(CultureInfo.InvariantCulture, "{0:G8}", m_Memory);
 				int p;
  
 				p = temp.IndexOf('.');
@@ -98,12 +99,12 @@ namespace Calculator
 			if ( m_InputString == null || m_InputString.Length == 0 )
 				temp = 0;
 			else
-				temp = Convert.ToDouble(m_InputString);
+				temp = Convert.ToDouble(m_InputString, CultureInfo.InvariantCulture);
 
 			// Right after equals, the value on screen is the stored result rather than the input
 			// string.
 			if ( m_LastOpration == '=' )
-				temp = Convert.ToDouble(m_LastResult);
+				temp = Convert.ToDouble(m_LastResult, CultureInfo.InvariantCulture);
 
 			m_Memory += temp;
 			m_bReadyToRest = true;
@@ -121,10 +122,10 @@ namespace Calculator
 			if ( m_InputString == null || m_InputString.Length == 0 )
 				temp = 0;
 			else
-				temp = Convert.ToDouble(m_InputString);
+				temp = Convert.ToDouble(m_InputString, CultureInfo.InvariantCulture);
 
 			if ( m_LastOpration == '=' )
-				temp = Convert.ToDouble(m_LastResult);
+				temp = Convert.ToDouble(m_LastResult, CultureInfo.InvariantCulture);
 
 			m_Memory -= temp;
 			m_bReadyToRest = true;
@@ -208,7 +209,7 @@ namespace Calculator
 			if ( m_InputString == null || m_InputString.Length == 0 )
 				temp = 0 ;
 			else
-				temp = Convert.ToDouble(m_InputString);
+				temp = Convert.ToDouble(m_InputString, CultureInfo.InvariantCulture);
 
 			// if any opration in pending
 			if ( m_OprLevel == 1 )
@@ -306,7 +307,7 @@ namespace Calculator
 			string cmpressedStr;
 			int PosDot;
 
-			cmpressedStr = String.Format("{0:G8}", m_dInput[0]);
+			cmpressedStr = String.Format(CultureInfo.InvariantCulture, "{0:G8}", m_dInput[0]);
         
 			PosDot = cmpressedStr.IndexOf('.');
 			if ( PosDot == -1 )
@@ -358,12 +359,12 @@ namespace Calculator
 				return( "0.");
        
 			m_nMRCpressed = 0;
-			double temp = Convert.ToDouble(m_InputString);
+			double temp = Convert.ToDouble(m_InputString, CultureInfo.InvariantCulture);
 			// Takes the percentage of the operand in the newest slot. For example, 200 + 10 %
 			// turns the input into 20.
 			double dpercentage = ( m_dInput[m_OprLevel-1] * temp ) / 100;
 
-			m_InputString = String.Format("{0:G8}", dpercentage);
+			m_InputString = String.Format(CultureInfo.InvariantCulture, "{0:G8}", dpercentage);
 
 			string cmStr = m_InputString;
 			int PosDot;
@@ -393,10 +394,10 @@ namespace Calculator
 				return "Root of -ve";
 			}
 
-			double temp = Convert.ToDouble(m_InputString);
+			double temp = Convert.ToDouble(m_InputString, CultureInfo.InvariantCulture);
 			temp = Math.Sqrt(temp);
 
-			m_InputString = String.Format("{0:G8}", temp);
+			m_InputString = String.Format(CultureInfo.InvariantCulture, "{0:G8}", temp);
 
 			if ( m_LastOpration == '=' )
 			{
@@ -469,7 +470,7 @@ namespace Calculator
 			if ( m_InputString == null || m_InputString.Length == 0 )
 				temp = 0;
 			else
-				temp = Convert.ToDouble(m_InputString);
+				temp = Convert.ToDouble(m_InputString, CultureInfo.InvariantCulture);
 
 			if ( m_OprLevel == 0 )
 			{

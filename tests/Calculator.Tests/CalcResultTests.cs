@@ -1,3 +1,4 @@
+using System.Globalization;
 using Xunit;
 
 namespace Calculator.Tests
@@ -78,6 +79,21 @@ namespace Calculator.Tests
 		public void Arithmetic(string keys, string display)
 		{
 			Assert.Equal(display, Press(keys));
+		}
+
+		[Fact]
+		public void CommaLocale()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				Assert.Equal("2.5", Press("1.5 + 1 ="));
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]
