@@ -65,6 +65,10 @@ namespace Calculator
 		/// </summary>
 		private void AboutCalculator(Object sender, RoutedEventArgs e)
 		{
+			// A second click during the shrink replaces the running timer instead of adding one.
+			if ( tmr != null )
+				tmr.Stop();
+
 			tmr = new DispatcherTimer();
 			tmr.Interval = TimeSpan.FromSeconds(0.1);
 			tmr.Tick += TimerOnMinumum;
