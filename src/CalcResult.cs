@@ -23,8 +23,8 @@ namespace Calculator
 		/// </summary>
 		private bool m_bReadyToRest;
 		/// <summary>
-		/// 1 means divide by zero and 2 means out of range. While either is set, digits and equals
-		/// return the error text, and only Clear resets it.
+		/// 1 means divide by zero, 2 means out of range and 3 means the root of a negative number.
+		/// While one is set, digits and equals return the error text, and only Clear resets it.
 		/// </summary>
 		private int m_nError;
 		/// <summary>
@@ -142,6 +142,9 @@ namespace Calculator
 			if ( m_nError == 2 )
 				return("Out of range");
 
+			if ( m_nError == 3 )
+				return("Root of -ve");
+
 			m_nMRCpressed = 0;
 			if ( m_bReadyToRest )
 				m_InputString = "";
@@ -185,6 +188,9 @@ namespace Calculator
 
 			if ( m_nError == 2 )
 				return("Out of range");
+
+			if ( m_nError == 3 )
+				return("Root of -ve");
 
 			m_nMRCpressed = 0;
 			// Return the current value on screen if no opration in pending

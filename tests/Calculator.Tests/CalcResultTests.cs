@@ -117,6 +117,7 @@ namespace Calculator.Tests
 			Assert.Equal("1.4142136", Press("2 sqrt"));
 			Assert.Equal("3.", Press("C 4 + 5 = sqrt"));
 			Assert.Equal("Root of -ve", Press("C 9 +/- sqrt"));
+			Assert.Equal("Root of -ve", Press("4 + 5 ="));
 		}
 
 		[Fact]
