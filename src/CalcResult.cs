@@ -333,7 +333,9 @@ namespace Calculator
 		
 			ClearData();
 			m_LastOpration = '=';
-			m_LastResult = cmpressedStr;
+			// The stored result drops the display dot, so that a result such as "1E-05" parses
+			// again on the next key.
+			m_LastResult = cmpressedStr.TrimEnd('.');
 
 			return cmpressedStr;
 		}

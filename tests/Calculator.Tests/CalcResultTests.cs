@@ -76,6 +76,7 @@ namespace Calculator.Tests
 		[InlineData("5 - 1 * 2 - 3 - 4 =", "-4.")]
 		[InlineData("2 * 3 * 4 - 5 - 6 =", "13.")]
 		[InlineData("2 + 3 * 4 + 5 * 6 =", "44.")]
+		[InlineData("1 / 100000 = + 1 =", "1.00001")]
 		public void Arithmetic(string keys, string display)
 		{
 			Assert.Equal(display, Press(keys));
