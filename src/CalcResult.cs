@@ -59,6 +59,11 @@ namespace Calculator
 
 		public string MemoryMRC()
 		{
+			// The value shown becomes the entry, so the next operator or equals works on it.
+			m_InputString = "";
+			m_LastOpration = '0';
+			m_bReadyToRest = true;
+
 			if ( m_Memory == 0 )
 				return "0.";
 
@@ -68,6 +73,8 @@ namespace Calculator
 				// G8 keeps at most eight significant digits, so 1/3 shows as 0.33333333.
 				string temp = String.Format(CultureInfo.InvariantCulture, "{0:G8}", m_Memory);
 				int p;
+
+				m_InputString = temp;
  
 				p = temp.IndexOf('.');
 				if(p == -1 )

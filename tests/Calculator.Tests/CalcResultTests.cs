@@ -147,6 +147,8 @@ namespace Calculator.Tests
 			Assert.Equal("6.", Press("C 3 M+ MRC M+ MRC"));
 			Assert.Equal("11.", Press("2 + 3 = M+ MRC"));
 			Assert.Equal("11.", Press("C 999999999 + 1 = M+ MRC"));
+			Assert.Equal("13.", Press("C 2 + MRC ="));
+			Assert.Equal("12.", Press("C 2 + 3 = MRC + 1 ="));
 		}
 
 		[Fact]
